@@ -1,0 +1,10 @@
+namespace SDK360PayTest
+{
+    internal static class Program
+    {
+        private static void Main()
+        {
+            SdkTest.Do();
+        }
+    }
+}

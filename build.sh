@@ -1,0 +1,9 @@
+#!/usr/bin/env bash
+# Builds every project and runs the tests under Mono and Xvfb.
+set -euo pipefail
+cd "$(dirname "$0")"
+for project in 002_SDK360Pay/src/SDK360PayTest tests; do
+  dotnet build "$project" -nologo -v quiet
+done
+MONO_REGISTRY_PATH="$(mktemp -d)" xvfb-run -a mono \
+  ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/bin/Debug/net48/Tests.dll
