@@ -2,6 +2,7 @@
 # Builds every project and runs the tests under Mono and Xvfb.
 set -euo pipefail
 cd "$(dirname "$0")"
+gcc -shared -fPIC -pthread -o stubs/360Lysdk/lib360Lysdk.so stubs/360Lysdk/360Lysdk.c
 for project in 002_SDK360Pay/src/SDK360PayTest tests; do
   dotnet build "$project" -nologo -v quiet
 done
