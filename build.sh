@@ -3,8 +3,11 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 gcc -shared -fPIC -pthread -o stubs/360Lysdk/lib360Lysdk.so stubs/360Lysdk/360Lysdk.c
-for project in 002_SDK360Pay/src/SDK360PayTest tests; do
+for library in shell32 user32; do
+  gcc -shared -fPIC -o "stubs/win32/lib$library.so" stubs/win32/win32.c -l:libgdiplus.so.0
+done
+for project in 002_SDK360Pay/src/SDK360PayTest 001_ComLibraryForShell/example tests; do
   dotnet build "$project" -nologo -v quiet
 done
 MONO_REGISTRY_PATH="$(mktemp -d)" xvfb-run -a mono \
-  ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/bin/Debug/net48/Tests.dll
+  ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/bin/Debug/net48/Tests.dll -noshadow

@@ -5,12 +5,14 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ComLibraryForShell;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Tests
 {
     public class MenuTests : IDisposable
     {
+        private static readonly string Here = Path.GetDirectoryName(new Uri(typeof(MenuTests).Assembly.CodeBase).LocalPath);
         private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
 
@@ -36,6 +38,33 @@ namespace Tests
         internal static string[] Texts(params string[] paths)
         {
             return new CompressShellContextComLY().ShowMenu(paths).Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
+        }
+
+        private static void Click(string text, params string[] paths)
+        {
+            new CompressShellContextComLY().ShowMenu(paths).Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
+        }
+
+        /// <summary>
+        /// Waits for the companion stand-in to append the lines to its log in the folder.
+        /// </summary>
+        private static void AssertLogged(string folder, params string[] lines)
+        {
+            var log = Path.Combine(folder, "PictureZipMaster.log");
+            var expected = string.Join("\n", lines);
+            for (var i = 0; i < 200; i++)
+            {
+                try
+                {
+                    if (System.IO.File.Exists(log) && string.Join("\n", System.IO.File.ReadAllLines(log)).Contains(expected))
+                        return;
+                }
+                catch (IOException)
+                {
+                }
+                Thread.Sleep(100);
+            }
+            Assert.Fail("the companion did not log " + expected);
         }
 
         [Fact]
@@ -68,6 +97,49 @@ namespace Tests
             Assert.Equal("压缩文件", Texts(File("a.txt"))[0]);
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("it-IT");
             Assert.Equal("Extract All Here", Texts(archive)[1]);
+        }
+
+        [Fact]
+        public void AClickStartsTheCompanionWithTheCommandAndThePaths()
+        {
+            var a = File("a.txt");
+            var b = File("b.txt");
+            Click("Compressed file", a, b);
+            AssertLogged(Here, "win10_compress", a, b);
+            var archive = File("c.zip");
+            Click("Extract All Here", archive);
+            AssertLogged(Here, "win10_deCompressHere", archive);
+        }
+
+        [Fact]
+        public void WithTheCompanionEveryItemHasAnIcon()
+        {
+            var items = new CompressShellContextComLY().ShowMenu(new[] { File("a.zip") }).Items.Cast<ToolStripItem>();
+            Assert.Equal(4, items.Count(i => i.Image != null));
+        }
+
+        [Fact]
+        public void TheCompanionInTheRegisteredFolderIsStarted()
+        {
+            // Mono keeps HKLM under this folder; build.sh points it at a temporary one.
+            Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")));
+            var other = Directory.CreateDirectory(Path.Combine(folder, "other")).FullName;
+            System.IO.File.Copy(Path.Combine(Here, "PictureZipMaster.exe"), Path.Combine(other, "PictureZipMaster.exe"));
+            using (var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            {
+                try
+                {
+                    using (var key = localMachine.CreateSubKey("SOFTWARE\\evdavo\\zip解压缩(标准版)"))
+                        key.SetValue("Path", other);
+                    var file = File("a.txt");
+                    Click("Compressed file", file);
+                    AssertLogged(other, "win10_compress", file);
+                }
+                finally
+                {
+                    localMachine.DeleteSubKeyTree("SOFTWARE\\evdavo");
+                }
+            }
         }
     }
 }
