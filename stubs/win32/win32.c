@@ -5,7 +5,6 @@
  * blank 32x32 icon.
  */
 #include <stdint.h>
-#include <stdio.h>
 #include <unistd.h>
 
 typedef struct
