@@ -9,5 +9,7 @@ done
 for project in 002_SDK360Pay/src/SDK360PayTest 001_ComLibraryForShell/example tests; do
   dotnet build "$project" -nologo -v quiet
 done
-MONO_REGISTRY_PATH="$(mktemp -d)" xvfb-run -a mono \
+# Mono's default hybrid suspend at times aborts ("Cannot transition thread ... STATE_POLL") when
+# the pay SDK calls back from its own thread; preemptive suspend does not.
+MONO_THREADS_SUSPEND=preemptive MONO_REGISTRY_PATH="$(mktemp -d)" xvfb-run -a mono \
   ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/bin/Debug/net48/Tests.dll -noshadow
