@@ -28,14 +28,14 @@ namespace Tests
             Directory.Delete(folder, true);
         }
 
-        internal string File(string name)
+        private string NewFile(string name)
         {
             var path = Path.Combine(folder, name);
-            System.IO.File.WriteAllText(path, name);
+            File.WriteAllText(path, name);
             return path;
         }
 
-        internal static string[] Texts(params string[] paths)
+        private static string[] Texts(params string[] paths)
         {
             return new CompressShellContextComLY().ShowMenu(paths).Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
         }
@@ -56,7 +56,7 @@ namespace Tests
             {
                 try
                 {
-                    if (System.IO.File.Exists(log) && string.Join("\n", System.IO.File.ReadAllLines(log)).Contains(expected))
+                    if (File.Exists(log) && string.Join("\n", File.ReadAllLines(log)).Contains(expected))
                         return;
                 }
                 catch (IOException)
@@ -71,30 +71,30 @@ namespace Tests
         public void OneArchiveGetsTheExtractItemsInOrder()
         {
             Assert.Equal(new[] { "unzip to \"b.tar\"", "Extract All Here", "Specify path...", "Preview archive" },
-                Texts(File("b.tar.gz")));
+                Texts(NewFile("b.tar.gz")));
         }
 
         [Fact]
         public void EachKindOfSelectionGetsItsItems()
         {
             var sub = Directory.CreateDirectory(Path.Combine(folder, "sub")).FullName;
-            System.IO.File.WriteAllText(Path.Combine(sub, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(sub, "a.txt"), "a");
             Assert.Equal(new[] { "Compressed file" }, Texts(sub));
-            Assert.Equal(new[] { "Compressed file", "Compress picture" }, Texts(File("a.jpg"), File("b.PNG")));
-            Assert.Equal(new[] { "Compressed file", "Compress PDF" }, Texts(File("a.pdf")));
-            Assert.Equal(new[] { "Compressed file", "Compress Word" }, Texts(File("a.docx"), File("b.doc")));
-            Assert.Equal(new[] { "Compressed file", "Compress PPT" }, Texts(File("a.pptx")));
-            Assert.Equal(new[] { "Compressed file" }, Texts(File("c.jpg"), File("c.pdf")));
+            Assert.Equal(new[] { "Compressed file", "Compress picture" }, Texts(NewFile("a.jpg"), NewFile("b.PNG")));
+            Assert.Equal(new[] { "Compressed file", "Compress PDF" }, Texts(NewFile("a.pdf")));
+            Assert.Equal(new[] { "Compressed file", "Compress Word" }, Texts(NewFile("a.docx"), NewFile("b.doc")));
+            Assert.Equal(new[] { "Compressed file", "Compress PPT" }, Texts(NewFile("a.pptx")));
+            Assert.Equal(new[] { "Compressed file" }, Texts(NewFile("c.jpg"), NewFile("c.pdf")));
             Assert.Empty(Texts());
         }
 
         [Fact]
         public void LabelsFollowTheUiCultureWithEnglishForOthers()
         {
-            var archive = File("a.zip");
+            var archive = NewFile("a.zip");
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh-CN");
             Assert.Equal("解压到当前文件夹", Texts(archive)[1]);
-            Assert.Equal("压缩文件", Texts(File("a.txt"))[0]);
+            Assert.Equal("压缩文件", Texts(NewFile("a.txt"))[0]);
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("it-IT");
             Assert.Equal("Extract All Here", Texts(archive)[1]);
         }
@@ -102,11 +102,11 @@ namespace Tests
         [Fact]
         public void AClickStartsTheCompanionWithTheCommandAndThePaths()
         {
-            var a = File("a.txt");
-            var b = File("b.txt");
+            var a = NewFile("a.txt");
+            var b = NewFile("b.txt");
             Click("Compressed file", a, b);
             AssertLogged(Here, "win10_compress", a, b);
-            var archive = File("c.zip");
+            var archive = NewFile("c.zip");
             Click("Extract All Here", archive);
             AssertLogged(Here, "win10_deCompressHere", archive);
         }
@@ -114,7 +114,7 @@ namespace Tests
         [Fact]
         public void WithTheCompanionEveryItemHasAnIcon()
         {
-            var items = new CompressShellContextComLY().ShowMenu(new[] { File("a.zip") }).Items.Cast<ToolStripItem>();
+            var items = new CompressShellContextComLY().ShowMenu(new[] { NewFile("a.zip") }).Items.Cast<ToolStripItem>();
             Assert.Equal(4, items.Count(i => i.Image != null));
         }
 
@@ -124,14 +124,14 @@ namespace Tests
             // Mono keeps HKLM under this folder; build.sh points it at a temporary one.
             Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")));
             var other = Directory.CreateDirectory(Path.Combine(folder, "other")).FullName;
-            System.IO.File.Copy(Path.Combine(Here, "PictureZipMaster.exe"), Path.Combine(other, "PictureZipMaster.exe"));
+            File.Copy(Path.Combine(Here, "PictureZipMaster.exe"), Path.Combine(other, "PictureZipMaster.exe"));
             using (var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
             {
                 try
                 {
                     using (var key = localMachine.CreateSubKey("SOFTWARE\\evdavo\\zip解压缩(标准版)"))
                         key.SetValue("Path", other);
-                    var file = File("a.txt");
+                    var file = NewFile("a.txt");
                     Click("Compressed file", file);
                     AssertLogged(other, "win10_compress", file);
                 }
