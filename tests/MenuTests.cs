@@ -35,14 +35,19 @@ namespace Tests
             return path;
         }
 
+        private static ToolStripItem[] Items(params string[] paths)
+        {
+            return new CompressShellContextComLY().ShowMenu(paths).Items.Cast<ToolStripItem>().ToArray();
+        }
+
         private static string[] Texts(params string[] paths)
         {
-            return new CompressShellContextComLY().ShowMenu(paths).Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
+            return Items(paths).Select(i => i.Text).ToArray();
         }
 
         private static void Click(string text, params string[] paths)
         {
-            new CompressShellContextComLY().ShowMenu(paths).Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
+            Items(paths).Single(i => i.Text == text).PerformClick();
         }
 
         /// <summary>
@@ -114,8 +119,7 @@ namespace Tests
         [Fact]
         public void WithTheCompanionEveryItemHasAnIcon()
         {
-            var items = new CompressShellContextComLY().ShowMenu(new[] { NewFile("a.zip") }).Items.Cast<ToolStripItem>();
-            Assert.Equal(4, items.Count(i => i.Image != null));
+            Assert.Equal(4, Items(NewFile("a.zip")).Count(i => i.Image != null));
         }
 
         [Fact]
