@@ -10,6 +10,8 @@ for project in 002_SDK360Pay/src/SDK360PayTest 001_ComLibraryForShell/example te
   dotnet build "$project" -nologo -v quiet
 done
 # Mono's default hybrid suspend at times aborts ("Cannot transition thread ... STATE_POLL") when
-# the pay SDK calls back from its own thread; preemptive suspend does not.
+# the pay SDK calls back from its own thread; preemptive suspend does not. -noappdomain: unloading
+# the test AppDomain at times hung Mono, and without one nothing is shadow-copied away from the
+# native stand-ins beside the assemblies.
 MONO_THREADS_SUSPEND=preemptive MONO_REGISTRY_PATH="$(mktemp -d)" xvfb-run -a mono \
-  ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/bin/Debug/net48/Tests.dll -noshadow
+  ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/bin/Debug/net48/Tests.dll -noappdomain
