@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using ComLibraryForShell;
 using Microsoft.Win32;
@@ -133,9 +134,13 @@ namespace Tests
             {
                 try
                 {
+                    var file = NewFile("a.txt");
+                    // Without a Path value the companion beside this assembly is started.
+                    localMachine.CreateSubKey("SOFTWARE\\evdavo\\zip解压缩(标准版)").Dispose();
+                    Assert.True(Task.Run(() => Click("Compressed file", file)).Wait(10000));
+                    AssertLogged(Here, "win10_compress", file);
                     using (var key = localMachine.CreateSubKey("SOFTWARE\\evdavo\\zip解压缩(标准版)"))
                         key.SetValue("Path", other);
-                    var file = NewFile("a.txt");
                     Click("Compressed file", file);
                     AssertLogged(other, "win10_compress", file);
                 }

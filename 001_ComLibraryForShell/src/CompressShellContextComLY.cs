@@ -483,7 +483,7 @@ namespace ComLibraryForShell
                                     {
                                         using (var subItem = software.OpenSubKey(item))
                                         {
-                                            baseDirectory = subItem.GetValue("Path") as string;
+                                            baseDirectory = subItem.GetValue("Path") as string ?? string.Empty;
                                             // The loop stops only at an entry whose folder holds
                                             // the executable. Otherwise it keeps going, and
                                             // baseDirectory holds the Path of the last matching
