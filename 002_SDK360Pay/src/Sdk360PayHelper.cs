@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Threading.Tasks;
 
 using SDK360Pay.Models;
@@ -13,7 +13,7 @@ namespace SDK360Pay
     public static class Sdk360PayHelper
     {
         private static bool s_IsInit = false;
-        private static readonly Dictionary<uint, Sdk360OrderContext> s_r_Orders = new Dictionary<uint, Sdk360OrderContext>();
+        private static readonly ConcurrentDictionary<uint, Sdk360OrderContext> s_r_Orders = new ConcurrentDictionary<uint, Sdk360OrderContext>();
         /// <summary>
         /// Held in a static readonly field so the delegate passed to native code stays reachable
         /// for the whole process; a delegate created per call could be collected while native code
@@ -97,13 +97,12 @@ namespace SDK360Pay
                         OrderRequest = orderRequest,
                         OrderResponse = resolveResponse
                     };
-                    // An exception here is swallowed by the empty catch, so it never reaches
-                    // native code.
                     tcs.SetResult(resolveResponse);
                 }
-                catch
+                catch (System.Exception e)
                 {
-
+                    // An exception here faults the task instead of reaching native code.
+                    tcs.TrySetException(e);
                 }
                 finally
                 {
@@ -136,7 +135,7 @@ namespace SDK360Pay
         public static void CancelPay(uint ticket)
         {
             SDK360Wrapper.SDK360_CancelPay(ticket);
-            s_r_Orders.Remove(ticket);
+            s_r_Orders.TryRemove(ticket, out _);
         }
 
         /// <summary>
