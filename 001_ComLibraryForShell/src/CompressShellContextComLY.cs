@@ -602,9 +602,10 @@ namespace ComLibraryForShell
             // Only the large icon at index 0 is extracted, and it is then scaled down to the
             // system small-icon size, for example 16x16.
             ExtractIconEx(ExePath, 0, phiconLarge, null, 1);
-            var menuIcon = Icon.FromHandle(phiconLarge[0])
-                .ToBitmap()
-                .GetThumbnailImage(smallIconSize.Width, smallIconSize.Height, null, IntPtr.Zero);
+            Image menuIcon;
+            using (var icon = Icon.FromHandle(phiconLarge[0]))
+            using (var bitmap = icon.ToBitmap())
+                menuIcon = bitmap.GetThumbnailImage(smallIconSize.Width, smallIconSize.Height, null, IntPtr.Zero);
             // ToBitmap copies the pixels into a separate bitmap. The native handle can therefore
             // be destroyed here, and Icon.FromHandle does not destroy it on its own.
             DestroyIcon(phiconLarge[0]);
