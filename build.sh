@@ -6,7 +6,7 @@ gcc -shared -fPIC -pthread -o stubs/360Lysdk/lib360Lysdk.so stubs/360Lysdk/360Ly
 for library in shell32 user32; do
   gcc -shared -fPIC -o "stubs/win32/lib$library.so" stubs/win32/win32.c -l:libgdiplus.so.0
 done
-for project in 002_SDK360Pay/src/SDK360PayTest 001_ComLibraryForShell/example tests; do
+for project in SDK360Pay/src/SDK360PayTest ComLibraryForShell/example tests; do
   dotnet build "$project" -nologo -v quiet
 done
 # Mono's default hybrid suspend at times aborts ("Cannot transition thread ... STATE_POLL") when
