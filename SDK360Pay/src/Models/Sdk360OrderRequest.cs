@@ -79,9 +79,9 @@ namespace SDK360Pay.Models
         public string ContractNotify { get; set; }
 
         /// <summary>
-        /// Despite its name this reads an OderRequest and copies every field except dwSize.
+        /// Copies every field except dwSize.
         /// </summary>
-        internal void CopyFromOderResponse(OderRequest oderRequest)
+        internal void CopyFromOderRequest(OderRequest oderRequest)
         {
             Amount = oderRequest.dwAmount;
             DeductionAmount = oderRequest.dwDeductionAmount;
