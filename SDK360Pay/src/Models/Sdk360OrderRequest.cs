@@ -104,7 +104,7 @@ namespace SDK360Pay.Models
         /// </summary>
         internal OderRequest ToOderRequest()
         {
-            var request = new OderRequest()
+            return new OderRequest()
             {
                 dwSize = (uint)Marshal.SizeOf(typeof(OderRequest)),
                 dwAmount = Amount,
@@ -120,7 +120,6 @@ namespace SDK360Pay.Models
                 wszProductId = ProductId,
                 wszUserId = UserId
             };
-            return request;
         }
     }
 }

@@ -65,7 +65,7 @@ namespace SDK360Pay.Models
         /// </summary>
         internal OderResponse ToOderResponse()
         {
-            var response = new OderResponse()
+            return new OderResponse()
             {
                 dwSize = (uint)Marshal.SizeOf(typeof(OderResponse)),
                 dwAmount = Amount,
@@ -76,7 +76,6 @@ namespace SDK360Pay.Models
                 wszMsg = Msg,
                 wszQrCode = QrCode
             };
-            return response;
         }
     }
 }
