@@ -114,34 +114,26 @@ namespace ComLibraryForShell
                 // and one .pdf, matches no branch and gets only the compress item.
                 if (types.All(extension => archiveExtensions.Contains(extension)))
                 {
-                    var decompressItem = CreateDecompressItem(language);
-                    var decompressHereItem = CreateDecompressHereItem(language);
-                    var decompressToCustomItem = CreateDecompressToCustomItem(language);
-                    var filePreviewItem = CreateFilePreviewItem(language);
-                    menu.Items.Add(decompressItem);
-                    menu.Items.Add(decompressHereItem);
-                    menu.Items.Add(decompressToCustomItem);
-                    menu.Items.Add(filePreviewItem);
+                    menu.Items.Add(CreateDecompressItem(language));
+                    menu.Items.Add(CreateDecompressHereItem(language));
+                    menu.Items.Add(CreateDecompressToCustomItem(language));
+                    menu.Items.Add(CreateFilePreviewItem(language));
                 }
                 else if (types.All(extension => pictureExtensions.Contains(extension)))
                 {
-                    var compressPictureItem = CreateCompressPictureItem(language);
-                    menu.Items.Add(compressPictureItem);
+                    menu.Items.Add(CreateCompressPictureItem(language));
                 }
                 else if (types.All(extension => extension == ".pdf"))
                 {
-                    var compressPDFItem = CreateCompressPDFItem(language);
-                    menu.Items.Add(compressPDFItem);
+                    menu.Items.Add(CreateCompressPDFItem(language));
                 }
                 else if (types.All(extension => wordExtensions.Contains(extension)))
                 {
-                    var compressWordItem = CreateCompressWordItem(language);
-                    menu.Items.Add(compressWordItem);
+                    menu.Items.Add(CreateCompressWordItem(language));
                 }
                 else if (types.All(extension => pptExtensions.Contains(extension)))
                 {
-                    var compressPPTItem = CreateCompressPPTItem(language);
-                    menu.Items.Add(compressPPTItem);
+                    menu.Items.Add(CreateCompressPPTItem(language));
                 }
             }
 
@@ -164,12 +156,11 @@ namespace ComLibraryForShell
                 {"vi", "Giải nén ZIP"},
                 {"zh", "ZIP解压缩"}
             };
-            var itemMenu = new ToolStripMenuItem
+            return new ToolStripMenuItem
             {
                 Text = labels[language],
                 Image = MenuIcon,
             };
-            return itemMenu;
         }
 
         //  菜单项目1
