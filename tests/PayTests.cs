@@ -14,7 +14,7 @@ namespace Tests
     public class PayTests : IDisposable
     {
         [DllImport("Sdk_360/lib360Lysdk.so")]
-        private static extern int SDK360Stub_ReportStatus(uint dwTicket, int iOderStatus, int iPayChanel);
+        private static extern int SDK360Stub_ReportStatus(uint dwTicket, Sdk360PayStatus iOderStatus, Sdk360PayChannel iPayChanel);
 
         private readonly List<Sdk360PayStatusChangedEventArgs> events = new List<Sdk360PayStatusChangedEventArgs>();
 
@@ -91,19 +91,19 @@ namespace Tests
             var request = Request();
             var ticket = Sdk360PayHelper.CreateQrcodeOrder(request).Ticket;
 
-            SDK360Stub_ReportStatus(ticket, 30, 2);
+            SDK360Stub_ReportStatus(ticket, Sdk360PayStatus.PaidAfterNotify, Sdk360PayChannel.Ali);
             var e = Assert.Single(events);
             Assert.Same(request, e.OrderContext.OrderRequest);
             Assert.Equal(Sdk360PayStatus.PaidAfterNotify, e.PayStatus);
             Assert.Equal(Sdk360PayChannel.Ali, e.PayChannel);
 
-            SDK360Stub_ReportStatus(ticket, 50, 1);
-            SDK360Stub_ReportStatus(ticket, 50, 1);
+            SDK360Stub_ReportStatus(ticket, Sdk360PayStatus.Success, Sdk360PayChannel.Wx);
+            SDK360Stub_ReportStatus(ticket, Sdk360PayStatus.Success, Sdk360PayChannel.Wx);
             Assert.Equal(2, events.Count);
 
             ticket = Sdk360PayHelper.CreateQrcodeOrder(Request()).Ticket;
             Sdk360PayHelper.Uninit();
-            SDK360Stub_ReportStatus(ticket, 30, 1);
+            SDK360Stub_ReportStatus(ticket, Sdk360PayStatus.PaidAfterNotify, Sdk360PayChannel.Wx);
             Assert.Equal(2, events.Count);
         }
     }
