@@ -166,15 +166,15 @@ static uint32_t createOrder(const OderRequest *request, OderResponse *response, 
     response->dwTicket = order->ticket;
     pthread_mutex_unlock(&s_lock);
 
-    char number[64];
+    char piece[64];
     response->dwAmount = request->dwAmount;
     response->dwLive = 300;
     response->tExpireTime = (int64_t)time(NULL) + response->dwLive;
-    snprintf(number, sizeof(number), "pay360stub:ticket=%u;order=", (unsigned)response->dwTicket);
-    append(response->wszQrCode, 2048, number);
+    snprintf(piece, sizeof(piece), "pay360stub:ticket=%u;order=", (unsigned)response->dwTicket);
+    append(response->wszQrCode, 2048, piece);
     appendWide(response->wszQrCode, 2048, request->wszOrderId, 40);
-    snprintf(number, sizeof(number), ";amount=%u", (unsigned)request->dwAmount);
-    append(response->wszQrCode, 2048, number);
+    snprintf(piece, sizeof(piece), ";amount=%u", (unsigned)request->dwAmount);
+    append(response->wszQrCode, 2048, piece);
     return response->dwTicket;
 }
 
